@@ -1,0 +1,53 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// This is a billboard that sits above the body with a radial stun meter.
+/// </summary>
+public class PlayerUI : MonoBehaviour {
+    Image StunImage;
+    Transform CachedTransform;
+
+	void Awake () {
+        CachedTransform = transform;
+        StunImage = GetComponentInChildren<Image>();
+
+	}
+
+    public void SetPosition(Vector3 position)
+    {
+        CachedTransform.position = position;
+    }
+
+    public void SetNormal(Vector3 normal)
+    {
+        CachedTransform.up = normal;
+    }
+
+    public void SetStun(float stunTime)
+    {
+        StartCoroutine(UpdateStunStatus(stunTime));
+    }
+
+    /// <summary>
+    /// The fill goes from 1 down towards 0 over stunTime; for example, 1.5s into a 3s stun gives
+    /// 0.5. ClearStun sets it to exactly 0 afterwards.
+    /// </summary>
+    IEnumerator UpdateStunStatus(float stunTime)
+    {
+        float start = Time.realtimeSinceStartup;
+        float stunStatus;
+        while (start + stunTime > Time.realtimeSinceStartup) {
+            stunStatus = 1f - (Time.realtimeSinceStartup - start) / stunTime;
+            StunImage.fillAmount = stunStatus;
+            yield return new WaitForEndOfFrame();
+        }
+    }
+
+    public void ClearStun()
+    {
+        StunImage.fillAmount = 0f;
+    }   
+}
