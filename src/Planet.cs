@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Planet : MonoBehaviour
+{
+    public Vector3 GetPosition()
+    {
+        return transform.position;
+    }
+}
