@@ -288,6 +288,7 @@ namespace GGJ2017 {
             m.PlanetPosition = planet.transform.position;
             // The planet radius is fixed here and is separate from SpheralWaveFunction.Radius.
             m.PlanetRadius = 50f;
+            missile.GetComponent<Rigidbody>().AddForce(missile.transform.forward * MissileForce);
         }
 
         void HandleMovement()
