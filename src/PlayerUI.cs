@@ -9,6 +9,7 @@ using UnityEngine.UI;
 public class PlayerUI : MonoBehaviour {
     Image StunImage;
     Transform CachedTransform;
+    Coroutine stunStatusUpdate;
 
 	void Awake () {
         CachedTransform = transform;
@@ -28,7 +29,8 @@ public class PlayerUI : MonoBehaviour {
 
     public void SetStun(float stunTime)
     {
-        StartCoroutine(UpdateStunStatus(stunTime));
+        if (stunStatusUpdate != null) StopCoroutine(stunStatusUpdate);
+        stunStatusUpdate = StartCoroutine(UpdateStunStatus(stunTime));
     }
 
     /// <summary>

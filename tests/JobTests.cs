@@ -183,6 +183,20 @@ public class StunTests : SceneTest
         Assert.NotEqual(Vector3.zero, Body.Rigidbody.velocity);
     }
 
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void AnEarlierStunEndingReleasesNeitherALaterStunNorDeath(bool die)
+    {
+        TouchHead("Body");
+        Host.Frame(100);
+        if (die) scene.Local.OnMissileHit(); else TouchHead("Body");
+        Host.Frame(60);
+        Host.Point(GameScene.PlanetOnScreen);
+        Host.Frame();
+        Assert.Equal(Vector3.zero, Body.Rigidbody.velocity);
+    }
+
     [Fact]
     public void WhileStunnedClicksAndCursorMoveNothing()
     {

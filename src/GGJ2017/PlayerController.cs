@@ -39,6 +39,7 @@ namespace GGJ2017 {
 
         private bool dead;
         private bool stunned;
+        private Coroutine stunRecovery;
 
         MeshRenderer[] renderers = null;
 
@@ -134,7 +135,9 @@ namespace GGJ2017 {
         {
             stunned = true;
             playerUi.SetStun(StunTime);
-            StartCoroutine(RecoverFromStun());
+            // A new stun restarts the recovery, so an earlier stun cannot end this one early.
+            if (stunRecovery != null) StopCoroutine(stunRecovery);
+            stunRecovery = StartCoroutine(RecoverFromStun());
             Debug.Log("Stunned");
         }
 
@@ -150,7 +153,8 @@ namespace GGJ2017 {
                 yield return new WaitForEndOfFrame();
             }
 
-            stunned = false;
+            // While dead the flag stays set until Respawn clears it.
+            stunned = dead;
             playerUi.ClearStun();
             Debug.Log("Stun released");
         }

@@ -153,10 +153,21 @@ namespace UnityEngine
             if (method != null) method.Invoke(this, BindingFlags.DoNotWrapExceptions, null, args, null);
         }
 
-        public void StartCoroutine(IEnumerator routine)
+        public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine.MoveNext()) Host.coroutines.Add((this, routine));
+            return new Coroutine { routine = routine };
         }
+
+        public void StopCoroutine(Coroutine routine)
+        {
+            Host.coroutines.Remove((this, routine.routine));
+        }
+    }
+
+    public class Coroutine
+    {
+        internal IEnumerator routine;
     }
 
     public class WaitForEndOfFrame
