@@ -126,11 +126,14 @@ public class SpheralWaveFunction : MonoBehaviour {
     {   
         float impulseMagnitude = collision.impulse.magnitude;
         // A log scale keeps duration small even for big hits: an impulse of 1000 gives a duration
-        // of 3 and a frequency of 1.5. An impulse of 1 or less gives zero or a negative value.
+        // of 3 and a frequency of 1.5. An impulse of 1 or less would give zero or a negative
+        // value, so it makes no wave.
+        if (impulseMagnitude <= 1f) return;
         float impactDuration = (float)Math.Log10(impulseMagnitude);
         float frequency = impactDuration / 2f;
 
-        Impact(collision.contacts[0].point, impactDuration, impulseMagnitude, frequency);
+        // The contact point is in world space and the vertices are mesh-local.
+        Impact(transform.InverseTransformPoint(collision.contacts[0].point), impactDuration, impulseMagnitude, frequency);
     }
 
     public void Impact(Vector3 surfacePos, float impactDuration, float impactMagnitude, float frequency)
@@ -156,7 +159,7 @@ public class SpheralWaveFunction : MonoBehaviour {
         var t = time - wave.Created;
         float l = WaveSpeed * wave.ImpactDuration;
         float r = WaveSpeed * t;
-        float d = dist - t;
+        float d = dist - r;
         float y = 1f; //easing function                               
 
         if (d < 0)
@@ -214,7 +217,6 @@ public class SpheralWaveFunction : MonoBehaviour {
             OriginVertex = vertex;
             ImpactDuration = impactDuration;
             ImpactMagnitude = impactMagnitude; 
-            // A frequency of zero, from a unit impulse, makes this infinite.
             InverseFrequency = 1f / frequency;
         }       
 

@@ -271,27 +271,33 @@ public class PlanetTests : SceneTest
 {
     Mesh Mesh { get { return scene.World.GetComponent<MeshFilter>().mesh; } }
 
-    void Hit()
+    void Hit(Vector3 point)
     {
-        ContactPoint contact = new ContactPoint { point = new Vector3(0f, 50f, 0f) };
+        ContactPoint contact = new ContactPoint { point = point };
         scene.World.SendMessage("OnCollisionEnter", new Collision { impulse = new Vector3(0f, 1000f, 0f), contacts = new[] { contact } });
     }
 
-    [Fact]
-    public void HitRipplesOnlyVerticesWithinOneUnit()
+    [Theory]
+    [InlineData(0f)]
+    [InlineData(10f)]
+    public void HitRipplesOnlyVerticesWithinOneUnitUntilTheWavefrontPasses(float planetHeight)
     {
+        scene.World.transform.position = new Vector3(0f, planetHeight, 0f);
         Vector3[] before = Mesh.vertices;
-        Hit();
+        Hit(new Vector3(0f, 50f + planetHeight, 0f));
         Host.Frame();
         Near(new Vector3(0f, 45f, 0f), Mesh.vertices[0]);
         Near(before[16], Mesh.vertices[16]);
+        // At WaveSpeed 2 the wavefront is 1.2 units out after 0.6 s, past the 1-unit ease.
+        Host.Frame(29);
+        Near(before[0], Mesh.vertices[0]);
     }
 
     [Fact]
     public void AfterTenSecondsTheMeshIsBackToItsFirstVertices()
     {
         Vector3[] before = Mesh.vertices;
-        Hit();
+        Hit(new Vector3(0f, 50f, 0f));
         Host.Frame(501);
         Assert.Equal(before, Mesh.vertices);
     }

@@ -76,6 +76,7 @@ namespace UnityEngine
             return new Quaternion { q = N.Quaternion.CreateFromAxisAngle(axis.normalized.N, angle) };
         }
 
+        public static Quaternion Inverse(Quaternion rotation) { return new Quaternion { q = N.Quaternion.Inverse(rotation.q) }; }
         public static Quaternion operator *(Quaternion a, Quaternion b) { return new Quaternion { q = a.q * b.q }; }
         public static Vector3 operator *(Quaternion rotation, Vector3 point) { return Vector3.From(N.Vector3.Transform(point.N, rotation.q)); }
     }

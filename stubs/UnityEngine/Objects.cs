@@ -137,6 +137,12 @@ namespace UnityEngine
             if (p != null) p.children.Add(this);
         }
 
+        public Vector3 InverseTransformPoint(Vector3 position)
+        {
+            Vector3 local = Quaternion.Inverse(rotation) * (position - this.position);
+            return new Vector3(local.x / localScale.x, local.y / localScale.y, local.z / localScale.z);
+        }
+
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {
             rotation = Quaternion.LookRotation(worldPosition - position, worldUp);
