@@ -25,7 +25,7 @@ public class SpheralWaveFunction : MonoBehaviour {
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
     private int verticesLength_m;
 
-    protected int VerticesLenght {
+    protected int VerticesLength {
         get { return verticesLength_m; }
         set { verticesLength_m = value;  }
     }
@@ -47,17 +47,17 @@ public class SpheralWaveFunction : MonoBehaviour {
         set { normals_m = value; }
     }
 
-    private List<Wave> waves__m;
+    private List<Wave> waves_m;
 
     private List<Wave> Waves
     {
         get
         {
-            if (waves__m == null)
+            if (waves_m == null)
             {
-                waves__m = new List<Wave>();
+                waves_m = new List<Wave>();
             }
-            return waves__m;
+            return waves_m;
         }
     }  
     
@@ -74,9 +74,9 @@ public class SpheralWaveFunction : MonoBehaviour {
         var meshRenderer = gameObject.GetComponent<MeshRenderer>();
         CachedMesh = this.GetComponent<MeshFilter>().mesh;
         OrigVertices = CachedMesh.vertices;
-        VerticesLenght = OrigVertices.Length;
-        Normals = new Vector3[VerticesLenght];
-        for (var vertIndex = 0; vertIndex < VerticesLenght; vertIndex++)
+        VerticesLength = OrigVertices.Length;
+        Normals = new Vector3[VerticesLength];
+        for (var vertIndex = 0; vertIndex < VerticesLength; vertIndex++)
         {
             // This treats vertex positions as lying on a sphere centred at the mesh origin, so the
             // normalized position serves as the outward normal.
@@ -92,12 +92,12 @@ public class SpheralWaveFunction : MonoBehaviour {
 
         // The mesh is rebuilt each frame from the original vertices, so wave offsets never build
         // up over time.
-        var vertices = new Vector3[VerticesLenght];
+        var vertices = new Vector3[VerticesLength];
         var now = Time.fixedTime;
 
         Waves.RemoveAll(w => w.IsExpired(now));
 
-        for (var vertIndex = 0; vertIndex < VerticesLenght; vertIndex++)
+        for (var vertIndex = 0; vertIndex < VerticesLength; vertIndex++)
         {
             Vector3 originalVertex = OrigVertices[vertIndex];
             Vector3 normal = Normals[vertIndex];
