@@ -40,10 +40,8 @@ public class PlayerUI : MonoBehaviour {
     IEnumerator UpdateStunStatus(float stunTime)
     {
         float start = Time.realtimeSinceStartup;
-        float stunStatus;
         while (start + stunTime > Time.realtimeSinceStartup) {
-            stunStatus = 1f - (Time.realtimeSinceStartup - start) / stunTime;
-            StunImage.fillAmount = stunStatus;
+            StunImage.fillAmount = 1f - (Time.realtimeSinceStartup - start) / stunTime;
             yield return new WaitForEndOfFrame();
         }
     }

@@ -71,7 +71,6 @@ public class SpheralWaveFunction : MonoBehaviour {
         WaveSpeed /= scale;
         MaxWaveAmplitude /= scale;
 
-        var meshRenderer = gameObject.GetComponent<MeshRenderer>();
         CachedMesh = this.GetComponent<MeshFilter>().mesh;
         OrigVertices = CachedMesh.vertices;
         VerticesLength = OrigVertices.Length;

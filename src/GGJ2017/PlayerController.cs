@@ -266,9 +266,8 @@ namespace GGJ2017 {
             }
 
             Vector3 fireDirection;
-            Vector3 rainbows = hit.point;
             Vector3 missilePosition = body.CachedTransform.position;
-            fireDirection = rainbows - missilePosition;
+            fireDirection = hit.point - missilePosition;
             Vector3 normal = GetNormal();
             // The aim is flattened onto the tangent plane and one unit of surface normal is added,
             // so a level shot leaves the surface at about 45 degrees.
@@ -286,7 +285,7 @@ namespace GGJ2017 {
         [Command]
         void CmdSpawnMissile(Vector3 position, Quaternion rotation)
         {
-            GameObject missile = (GameObject)Instantiate(MissilePrefab, position, rotation);
+            GameObject missile = Instantiate(MissilePrefab, position, rotation);
             NetworkServer.Spawn(missile);
             var m = missile.GetComponent<Missile>();
             m.PlanetPosition = planet.transform.position;
@@ -351,16 +350,14 @@ namespace GGJ2017 {
     
         void PositionUI()
         {   
-            Vector3 cachedPosition = body.CachedTransform.position;
-            Vector3 headPos = cachedPosition + GetNormal() * UiDistanceFromBody;
-            playerUi.SetPosition(headPos);
+            Vector3 uiPos = body.CachedTransform.position + GetNormal() * UiDistanceFromBody;
+            playerUi.SetPosition(uiPos);
             playerUi.SetNormal(GetNormal());
         }
 
         void PositionHead()
         {   
-            Vector3 cachedPosition = body.CachedTransform.position;
-            Vector3 headPos = cachedPosition + GetNormal() * HeadDistanceFromBody;
+            Vector3 headPos = body.CachedTransform.position + GetNormal() * HeadDistanceFromBody;
             head.SetPosition(headPos);
 
             Camera cam = GetCamera();
@@ -369,10 +366,9 @@ namespace GGJ2017 {
             if (!Physics.Raycast(ray, out hit)) {
                 return;
             }
-            Vector3 towardsCursor = hit.point;
             // LookAt normalizes the up vector, so scaling it by fixedDeltaTime does not change the
             // resulting rotation.
-            head.CachedTransform.LookAt(towardsCursor, GetNormal() * Time.fixedDeltaTime);
+            head.CachedTransform.LookAt(hit.point, GetNormal() * Time.fixedDeltaTime);
         }
 
         public Vector3 GetBodyPosition()
