@@ -13,15 +13,15 @@ public class TestMissile : MonoBehaviour {
 	void Update () {
         Rigidbody rb = this.gameObject.GetComponent<Rigidbody>();
         // Multiplying by deltaTime makes the push per frame depend on the frame time.
-        var j = rb.mass * 100.0f * Time.deltaTime;
-        var d = new Vector3(0.0f, 0.0f, 0.0f);
-        if (Input.GetKey(KeyCode.Q)) d.x += j;
-        if (Input.GetKey(KeyCode.A)) d.x -= j;
-        if (Input.GetKey(KeyCode.W)) d.y += j;
-        if (Input.GetKey(KeyCode.S)) d.y -= j;
-        if (Input.GetKey(KeyCode.E)) d.z += j;
-        if (Input.GetKey(KeyCode.D)) d.z -= j;
+        var push = rb.mass * 100.0f * Time.deltaTime;
+        var force = Vector3.zero;
+        if (Input.GetKey(KeyCode.Q)) force.x += push;
+        if (Input.GetKey(KeyCode.A)) force.x -= push;
+        if (Input.GetKey(KeyCode.W)) force.y += push;
+        if (Input.GetKey(KeyCode.S)) force.y -= push;
+        if (Input.GetKey(KeyCode.E)) force.z += push;
+        if (Input.GetKey(KeyCode.D)) force.z -= push;
         
-        rb.AddForce(d);
+        rb.AddForce(force);
 	}
 }  
